@@ -11,7 +11,8 @@ using Material = StressLevelZero.Combat.ImpactPropertiesVariables.Material;
 // The mod keeps its instance in a static field and reads the current folder.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Runs the mod as the host does: start with a user's Wood folder, spawn, scene load, surfaces.
+// Runs the mod as the host does: start with user folders (Stone is no Material), spawn, scene
+// load, surfaces.
 public class DynamicFootstepsTests
 {
     readonly string root = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
@@ -20,13 +21,16 @@ public class DynamicFootstepsTests
 
     public DynamicFootstepsTests()
     {
-        var wood = Path.Combine(root, "UserData", "CustomFootsteps", "Wood");
-        foreach (var step in new[] { "Walk", "Run" })
+        foreach (var material in new[] { "Wood", "Concrete", "Stone" })
         {
-            Directory.CreateDirectory(Path.Combine(wood, step));
-            BassImporterTests.WriteWav(Path.Combine(wood, step, step + ".wav"), 1, new[] { 0.1f });
+            var folder = Path.Combine(root, "UserData", "CustomFootsteps", material);
+            foreach (var step in new[] { "Walk", "Run" })
+            {
+                Directory.CreateDirectory(Path.Combine(folder, step));
+                BassImporterTests.WriteWav(Path.Combine(folder, step, step + ".wav"), 1, new[] { 0.1f });
+            }
+            File.WriteAllText(Path.Combine(folder, "Walk", "notes.txt"), "not a sound");
         }
-        File.WriteAllText(Path.Combine(wood, "Walk", "notes.txt"), "not a sound");
         Environment.CurrentDirectory = root;
         mod.OnApplicationStart();
         LoadScene();
@@ -50,9 +54,9 @@ public class DynamicFootstepsTests
         rigManager.physicsRig.physBody.feet.GetComponent<PhysGrounder>().OnCollisionEnter(new Collision(surface));
     }
 
-    void TouchWoodAndAssertItsClips()
+    void TouchAndAssertUserClips(Material material)
     {
-        Touch(Material.Wood);
+        Touch(material);
         foreach (var foot in Feet)
         {
             Assert.Equal("Walk", Assert.Single(foot.walkConcrete).name);
@@ -60,17 +64,18 @@ public class DynamicFootstepsTests
         }
     }
 
-    [Fact]
-    public void SurfaceWithUserFolderGivesBothFeetItsClips()
+    [Theory]
+    [InlineData(Material.Wood)]
+    [InlineData(Material.Concrete)]
+    public void SurfaceWithUserFolderGivesBothFeetItsClips(Material material)
     {
-        TouchWoodAndAssertItsClips();
+        TouchAndAssertUserClips(material);
         Feet[1].PlayStep(FootstepSFX.RunVelocitySqr + 1);
         Assert.Equal("Run", Feet[1].source.clip.name);
     }
 
     [Theory]
     [InlineData(Material.Metal)]
-    [InlineData(Material.Concrete)]
     [InlineData(null)]
     public void SurfaceWithoutUserFolderOrImpactPropertiesGivesConcreteBack(Material? material)
     {
@@ -87,6 +92,6 @@ public class DynamicFootstepsTests
     public void SecondSceneLoadKeepsSwitching()
     {
         LoadScene();
-        TouchWoodAndAssertItsClips();
+        TouchAndAssertUserClips(Material.Wood);
     }
 }

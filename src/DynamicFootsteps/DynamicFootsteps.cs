@@ -20,8 +20,7 @@ namespace DynamicFootsteps
 
             var bassImporter = new BassImporter();
 
-            // Each subfolder name must match a Material enum name exactly, or Enum.Parse throws
-            // and loading stops at that folder.
+            // A subfolder whose name is not a Material enum name is skipped.
             var directories = System.IO.Directory.GetDirectories(MelonLoader.MelonUtils.UserDataDirectory + "\\CustomFootsteps", "*");
 
             foreach (var directory in directories)
@@ -30,7 +29,10 @@ namespace DynamicFootsteps
                 var matDir = new System.IO.DirectoryInfo(directory);
                 var matName = matDir.Name;
 
-                var matEnum = (StressLevelZero.Combat.ImpactPropertiesVariables.Material)System.Enum.Parse(typeof(StressLevelZero.Combat.ImpactPropertiesVariables.Material), matName);
+                if (!System.Enum.TryParse(matName, out StressLevelZero.Combat.ImpactPropertiesVariables.Material matEnum))
+                {
+                    continue;
+                }
 
                 var walkClips = GetClipArray(directory, "Walk", bassImporter);
                 var runClips = GetClipArray(directory, "Run", bassImporter);
@@ -70,9 +72,11 @@ namespace DynamicFootsteps
             if (!runFootsteps.ContainsKey((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10))
             {
                 AddStepsToDictionary((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10, concreteWalk, concreteRun);
-                // Material 0 also gets concrete, unless a user folder already claimed it, in which
-                // case Add throws.
-                AddStepsToDictionary(0, concreteWalk, concreteRun);
+                // Material 0 also gets concrete, unless a user folder already claimed it.
+                if (!runFootsteps.ContainsKey(0))
+                {
+                    AddStepsToDictionary(0, concreteWalk, concreteRun);
+                }
             }
 
 
