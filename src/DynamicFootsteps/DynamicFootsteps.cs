@@ -16,7 +16,7 @@ namespace DynamicFootsteps
             base.OnApplicationStart();
             // The static hooks have no instance of their own, so they reach the dictionaries and
             // footstep components through this field.
-            singletonInstanceSmileyFace = this;
+            instance = this;
 
             var bassImporter = new BassImporter();
 
@@ -101,18 +101,18 @@ namespace DynamicFootsteps
 
                 // Checking only the run dictionary is enough because both dictionaries always
                 // receive the same keys together.
-                if (singletonInstanceSmileyFace.runFootsteps.ContainsKey(mat))
+                if (instance.runFootsteps.ContainsKey(mat))
                 {
-                    singletonInstanceSmileyFace.SwitchSteps(mat);
+                    instance.SwitchSteps(mat);
                 }
                 else
                 {
-                    singletonInstanceSmileyFace.SwitchSteps((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10);
+                    instance.SwitchSteps((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10);
                 }
             }
             else
             {
-                singletonInstanceSmileyFace.SwitchSteps((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10);
+                instance.SwitchSteps((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10);
             }
 
         }
@@ -169,7 +169,7 @@ namespace DynamicFootsteps
         StressLevelZero.VRMK.PhysGrounder grounder;
         StressLevelZero.SFX.FootstepSFX leftFootstepSFX;
         StressLevelZero.SFX.FootstepSFX rightFootstepSFX;
-        static DynamicFootsteps singletonInstanceSmileyFace;
+        static DynamicFootsteps instance;
 
         float mult = 1f;
 
