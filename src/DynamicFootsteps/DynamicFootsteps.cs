@@ -64,8 +64,8 @@ namespace DynamicFootsteps
 
             // These arrays are the game's own concrete clips, captured before any swap replaces
             // the field.
-            concreteWalk = (AudioClip[])leftFootstepSFX.walkConcrete;
-            concreteRun = (AudioClip[])leftFootstepSFX.runConcrete;
+            concreteWalk = leftFootstepSFX.walkConcrete;
+            concreteRun = leftFootstepSFX.runConcrete;
 
             // Material 10 is the fallback for unknown surfaces; the check stops a second scene
             // load from adding it again, which would throw.
