@@ -69,13 +69,13 @@ namespace DynamicFootsteps
 
             // Material 10 is the fallback for unknown surfaces; the check stops a second scene
             // load from adding it again, which would throw.
-            if (!runFootsteps.ContainsKey((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10))
+            if (!runFootsteps.ContainsKey(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Unknown))
             {
-                AddStepsToDictionary((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10, concreteWalk, concreteRun);
+                AddStepsToDictionary(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Unknown, concreteWalk, concreteRun);
                 // Material 0 also gets concrete, unless a user folder already claimed it.
-                if (!runFootsteps.ContainsKey(0))
+                if (!runFootsteps.ContainsKey(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Concrete))
                 {
-                    AddStepsToDictionary(0, concreteWalk, concreteRun);
+                    AddStepsToDictionary(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Concrete, concreteWalk, concreteRun);
                 }
             }
 
@@ -107,12 +107,12 @@ namespace DynamicFootsteps
                 }
                 else
                 {
-                    instance.SwitchSteps((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10);
+                    instance.SwitchSteps(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Unknown);
                 }
             }
             else
             {
-                instance.SwitchSteps((StressLevelZero.Combat.ImpactPropertiesVariables.Material)10);
+                instance.SwitchSteps(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Unknown);
             }
 
         }
