@@ -137,13 +137,13 @@ namespace DynamicFootsteps
             List<AudioClip> clips = new List<AudioClip>();
             // Expects Walk and Run subfolders inside each material folder; a missing one makes
             // GetFiles throw.
-            var d = System.IO.Directory.GetFiles($"{matFolder}\\{localDir}");
-            for (int i = 0; i < d.Length; i++)
+            var files = System.IO.Directory.GetFiles($"{matFolder}\\{localDir}");
+            for (int i = 0; i < files.Length; i++)
             {
-                var clip = ReadClip(d[i], reader);
+                var clip = ReadClip(files[i], reader);
                 if (clip == null)
                 {
-                    MelonLogger.Error("Failed to read " + System.IO.Path.GetFileName(d[i]));
+                    MelonLogger.Error("Failed to read " + System.IO.Path.GetFileName(files[i]));
                 }
                 else
                 {
