@@ -72,7 +72,7 @@ namespace DynamicFootsteps
             if (!runFootsteps.ContainsKey(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Unknown))
             {
                 AddStepsToDictionary(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Unknown, concreteWalk, concreteRun);
-                // Material 0 also gets concrete, unless a user folder already claimed it.
+                // Concrete also gets the game's clips, unless a user folder already claimed it.
                 if (!runFootsteps.ContainsKey(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Concrete))
                 {
                     AddStepsToDictionary(StressLevelZero.Combat.ImpactPropertiesVariables.Material.Concrete, concreteWalk, concreteRun);
